@@ -1,0 +1,9 @@
+using UnityEngine;
+using System.Security.Cryptography;
+
+/// <summary>
+/// Singleton with no members of its own.
+/// </summary>
+public class AESEncryption : Singleton<AESEncryption>
+{
+}

@@ -1,0 +1,71 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class ShopDiceCellManager : MonoBehaviour {
+	public UILabel _priceLabel;
+	
+	private DiceData _diceObj;
+	private WWWManager _wwwHelper = null;
+	private bool _ownDice;
+
+	/// <summary>
+	/// own == 1 marks a dice that is already owned. A black price means owned and white means it
+	/// can be bought.
+	/// </summary>
+	public void SetCell(DiceData diceObj, Dictionary<string, object> user_diceDict){
+		_diceObj = diceObj;
+		_priceLabel.text = _diceObj.PRICE.ToString ();
+		int own = GameManager.Instance.StringToInteger (user_diceDict ["own"].ToString ());
+		if (own == 1) {
+			_ownDice = true;
+			_priceLabel.color = Color.black;
+		}else {
+			_priceLabel.color = Color.white;
+		}
+	}
+
+	private void OnClick(){
+		// Disabling the collider on an owned dice makes later clicks ignored.
+		if (_ownDice) {
+			collider.enabled = false;
+			return;
+		}
+		int _diceNo = _diceObj.NO;
+
+		if (_wwwHelper == null) {
+			_wwwHelper = WWWManager.Instance;
+		}
+		AddListener();
+		WWWForm form = new WWWForm();
+		form.AddField("dice_no", _diceNo);
+		// The price is sent along with the dice number.
+		form.AddField("price", _diceObj.PRICE);
+		_wwwHelper.POST("shop/buy_dice.php", form, true);
+	}
+
+	void AddListener() {
+		_wwwHelper.OnHttpRequest += Process;
+	}
+
+	void RemoveListener() {
+		_wwwHelper.OnHttpRequest -= Process;
+	}
+
+	void Process(WWW www) {
+		if(www.error != null) {
+			Debug.Log("[Error : DiceCellManager.buy_dice.php] " + www.error);
+			return;
+		}
+		else {
+			Dictionary<string, object> dict = JsonManager.Read (www.text);
+			int rs = GameManager.Instance.StringToInteger(dict["rs"].ToString ());
+			// rs 1 is a successful purchase. The cell is shown as owned in the same way as the own
+			// flag.
+			if (rs == 1) {
+				_priceLabel.color = Color.black;
+				collider.enabled = false;
+			}
+		}
+		RemoveListener ();
+	}
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+public class WWWManager : Singleton<WWWManager> {
+
+	public delegate void HttpRequestDelegate (WWW www);
+	public event HttpRequestDelegate OnHttpRequest;
+
+	GameObject loadingPrefab;
+	WWW www;
+
+	public void GET( string url ) {
+		www = new WWW ("http://203.0.113.10/api/" + url.ToString ());
+		StartCoroutine( WaitForRequest( www ) );
+	}
+	public void POST( string url, WWWForm form, bool loading=true ) {
+
+		if (form == null) {
+			form = new WWWForm ();
+		}
+
+		form.AddField ("user_no", SecurityPlayerPrefs.GetInt ("user_no", 0));
+
+
+
+		string language = "en";
+		if (Application.systemLanguage.ToString ().CompareTo ("Korean") == 0) {
+			language = "ko";
+		}
+		form.AddField ("language", language);
+
+
+		string device = "android";
+		if ( Application.platform == RuntimePlatform.IPhonePlayer ) {
+			device = "ios";
+		}
+		form.AddField ("device", device);
+
+
+		www = new WWW ("http://203.0.113.10/api/" + url.ToString (), form);
+		StartCoroutine( WaitForRequest( www, loading ) );
+	}
+
+	IEnumerator WaitForRequest(WWW response, bool loading=true) {
+
+		if ( loading ) {
+			loadingPrefab = (GameObject)Instantiate(Resources.Load("Prefabs/UI/Loading"), new Vector3(0,0,0), Quaternion.identity);
+			loadingPrefab.transform.parent = Camera.main.transform;
+			loadingPrefab.transform.localScale = new Vector3(1,1,1);
+		}
+
+		while (!response.isDone) {
+			yield return response;
+			yield return new WaitForSeconds(0.2f);
+
+			if( loadingPrefab && loading ) {
+				Destroy(loadingPrefab.gameObject);
+			}
+			Debug.Log("response : "+response.text);
+
+			bool isCompleteListener = OnHttpRequest != null;
+			if( isCompleteListener )
+				OnHttpRequest(response);	
+		}
+		
+		response.Dispose ();
+
+		yield break;
+	}
+}
