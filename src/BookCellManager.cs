@@ -12,6 +12,7 @@ public class BookCellManager : MonoBehaviour
 
 	public void SetCell(MonsterData monster, Dictionary<string, object> dict = null)
 	{
+		gameObject.name = monster.NO.ToString();
 		_nameLabel.text = monster.NAME;
 		if(dict != null)
 		{
@@ -37,5 +38,7 @@ public class BookCellManager : MonoBehaviour
 
 	public void OnClick()
 	{
+		GameObject detail = NGUITools.AddChild(Camera.main.gameObject, Resources.Load("Prefabs/UI/BookDetail") as GameObject);
+		detail.GetComponent<BookDetail>().GetHeroData(GameManager.Instance.StringToInteger(gameObject.name));
 	}
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Detail view fields for a single monster; both methods are empty.
+/// Detail view of a single monster, filled from the local monster table.
 /// </summary>
 public class BookDetail : MonoBehaviour {
 
@@ -19,9 +19,15 @@ public class BookDetail : MonoBehaviour {
 
 	public void GetHeroData(int hero_no)
 	{
+		SetHeroData(GameDataManager.Instance.GetMonsterDataByNo(hero_no));
 	}
 
 	private void SetHeroData(MonsterData data)
 	{
+		nameLabel.text = data.NAME;
+		typeLabel.text = data.MTYPE;
+		attLabel.text = data.ATT.ToString();
+		hpLabel.text = data.HP.ToString();
+		mHpLabel.text = data.HP.ToString();
 	}
 }

@@ -20,6 +20,8 @@ public class NetworkManager : Singleton<NetworkManager>
 
     public SocketIOClient.Client _socket { get; private set; }
 
+    public string serverUrl = "http://203.0.113.10:3307/";
+
     // Update is called once per frame
     void Update()
     {
@@ -38,7 +40,7 @@ public class NetworkManager : Singleton<NetworkManager>
 
     public void Connect()
     {
-        _socket = new SocketIOClient.Client("http://203.0.113.10:3307/");
+        _socket = new SocketIOClient.Client(serverUrl);
         // Handlers are attached before Connect so the first "connect" event is not missed.
         _socket.Message += SocketMessage;
         _socket.Error += SocketError;

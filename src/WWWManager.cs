@@ -7,11 +7,13 @@ public class WWWManager : Singleton<WWWManager> {
 	public delegate void HttpRequestDelegate (WWW www);
 	public event HttpRequestDelegate OnHttpRequest;
 
+	public string serverUrl = "http://203.0.113.10/api/";
+
 	GameObject loadingPrefab;
 	WWW www;
 
 	public void GET( string url ) {
-		www = new WWW ("http://203.0.113.10/api/" + url.ToString ());
+		www = new WWW (serverUrl + url.ToString ());
 		StartCoroutine( WaitForRequest( www ) );
 	}
 	public void POST( string url, WWWForm form, bool loading=true ) {
@@ -38,7 +40,7 @@ public class WWWManager : Singleton<WWWManager> {
 		form.AddField ("device", device);
 
 
-		www = new WWW ("http://203.0.113.10/api/" + url.ToString (), form);
+		www = new WWW (serverUrl + url.ToString (), form);
 		StartCoroutine( WaitForRequest( www, loading ) );
 	}
 
