@@ -20,6 +20,9 @@ namespace UnityEngine
         internal static string pendingLevel;
         internal static int frame;
 
+        /// <summary>The scene's root objects, for the host to find objects by path.</summary>
+        public static IEnumerable<GameObject> Roots() => InScene().Where(g => g.transform.parent == null);
+
         internal static IEnumerable<GameObject> InScene() => objects.Where(g => g.InScene).ToList();
 
         static IEnumerable<MonoBehaviour> Live() => InScene().Where(g => g.activeInHierarchy)
