@@ -31,7 +31,7 @@ namespace Example
                 {
                     if (!Shell.Execute(line)) break;
                 }
-                else Host.Step(Shell.Frame);
+                Host.Step(Shell.Frame);
             }
             Host.Reset();
         }

@@ -192,8 +192,8 @@ namespace Server
                     if (p.room.choices.Count < 2) break;
                     var fighters = p.room.choices.Take(2).ToList();
                     p.room.choices.Clear();
-                    fighters[0].Key.Send("fight_type", One(new JsonObject { ["winner"] = Judge(fighters[0].Value, fighters[1].Value) }));
-                    fighters[1].Key.Send("fight_type", One(new JsonObject { ["winner"] = Judge(fighters[1].Value, fighters[0].Value) }));
+                    fighters[0].Key.Send("fight_type", One(new JsonObject { ["winner"] = Judge(fighters[0].Value, fighters[1].Value), ["mapinfo"] = null }));
+                    fighters[1].Key.Send("fight_type", One(new JsonObject { ["winner"] = Judge(fighters[1].Value, fighters[0].Value), ["mapinfo"] = null }));
                     break;
             }
         }
