@@ -98,11 +98,11 @@ public sealed class Peer : IDisposable
 
     public void Emit(string name, string json) => writer.WriteLine("{\"name\":\"" + name + "\",\"args\":[" + json + "]}");
 
-    /// <summary>The next packet of that event, skipping others.</summary>
-    public string Next(string name)
+    /// <summary>The next packet of that event (holding the given text), skipping others.</summary>
+    public string Next(string name, string part = "")
     {
         while (received.TryTake(out var line, 5000))
-            if (line.StartsWith("{\"name\":\"" + name + "\"")) return line;
+            if (line.StartsWith("{\"name\":\"" + name + "\"") && line.Contains(part)) return line;
         throw new TimeoutException("no " + name);
     }
 
