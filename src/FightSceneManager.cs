@@ -142,7 +142,7 @@ public class FightSceneManager : MonoBehaviour
 
 		switch ( Winner ) {
 		case "M":
-			if( gameSceneManager.turn_nickname.CompareTo( SecurityPlayerPrefs.GetString("user_nick", string.Empty) ) != 0 ) {
+			if( gameSceneManager.turn_nickname.CompareTo( SecurityPlayerPrefs.GetString("user_nick", string.Empty) ) == 0 ) {
 				attacker.transform.GetComponentInChildren<StateManager>().Winner = "M";
 				defender.transform.GetComponentInChildren<StateManager>().Winner = "E";
 
@@ -152,7 +152,7 @@ public class FightSceneManager : MonoBehaviour
 			}
 			break;
 		case "E":
-			if( gameSceneManager.turn_nickname.CompareTo( SecurityPlayerPrefs.GetString("user_nick", string.Empty) ) != 0 ) {
+			if( gameSceneManager.turn_nickname.CompareTo( SecurityPlayerPrefs.GetString("user_nick", string.Empty) ) == 0 ) {
 				defender.transform.GetComponentInChildren<StateManager>().Winner = "M";
 				attacker.transform.GetComponentInChildren<StateManager>().Winner = "E";
 			}else{
