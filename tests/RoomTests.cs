@@ -40,7 +40,7 @@ public class RoomTests : HostTest
         Assert.Null(Shell.Find("Lobby"));
 
         carol.Emit("join", join);
-        carol.Next("enter");
+        Assert.True(Until(Rooms + "1/_mbLabel", "2/2"));
         Run("click Camera/Room(Clone)/Close", "open Room");
         Frames(1);
         Assert.True(Until(Rooms + "1/_mbLabel", "2/2"));
@@ -52,7 +52,7 @@ public class RoomTests : HostTest
         Assert.Null(Shell.Find("Lobby"));
 
         carol.Emit("leave", null);
-        carol.Next("room_empty");
+        Assert.True(Until(Rooms + "1/_mbLabel", "1/2"));
         Run("click Camera/Room(Clone)/Close", "open Room");
         Frames(1);
         Assert.True(Until(Rooms + "1/_mbLabel", "1/2"));
