@@ -42,9 +42,7 @@ namespace UnityEngine
             }
             foreach (var child in source.transform.children)
             {
-                var cc = Tree(child.gameObject, map);
-                cc.inScene = false;
-                cc.transform.parent = go.transform;
+                Tree(child.gameObject, map).transform.parent = go.transform;
             }
             return go;
         }
