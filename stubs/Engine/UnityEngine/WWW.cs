@@ -17,10 +17,12 @@ namespace UnityEngine
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task request;
+        readonly int frame = Host.frame;
 
         public string text { get; private set; } = string.Empty;
         public string error { get; private set; }
-        public bool isDone => request.IsCompleted;
+        /// <summary>As in Unity, a request is seen done no sooner than the frame after it was made.</summary>
+        public bool isDone => request.IsCompleted && Host.frame > frame;
 
         public WWW(string url) { request = Send(() => http.GetAsync(url)); }
 
