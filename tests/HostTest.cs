@@ -90,7 +90,7 @@ public sealed class Peer : IDisposable
         var reader = new StreamReader(tcp.GetStream());
         new Thread(() =>
         {
-            try { string line; while ((line = reader.ReadLine()) != null) received.Add(line); } catch (IOException) { }
+            try { string line; while ((line = reader.ReadLine()) != null) received.Add(line); } catch (Exception) { }
         }) { IsBackground = true }.Start();
         Emit("register", "{\"user_no\":" + no + ",\"user_nick\":\"" + nick + "\"}");
         Next("register");

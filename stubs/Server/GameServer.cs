@@ -61,8 +61,7 @@ namespace Server
             {
                 TcpClient client;
                 try { client = listener.AcceptTcpClient(); }
-                catch (SocketException) { return; }
-                catch (System.ObjectDisposedException) { return; }
+                catch (System.Exception) { return; }
                 var p = new Player { writer = new StreamWriter(client.GetStream()) { AutoFlush = true } };
                 lock (players) { players.Add(p); p.Send("connect", new JsonArray()); }
                 new Thread(() => Serve(p, new StreamReader(client.GetStream()))) { IsBackground = true }.Start();
@@ -81,8 +80,7 @@ namespace Server
                     lock (players) Handle(p, (string)packet["name"], args != null && args.Count > 0 ? args[0] : null);
                 }
             }
-            catch (IOException) { }
-            catch (System.Text.Json.JsonException) { }
+            catch (System.Exception) { }
             lock (players)
             {
                 p.online = false;

@@ -38,15 +38,21 @@ namespace Server
                 HttpListenerContext context;
                 try { context = listener.GetContext(); }
                 catch (Exception) { return; }
-                var form = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
-                JsonNode answer;
-                lock (users) answer = Answer(context.Request.Url.AbsolutePath.Substring("/api/".Length), form);
-                var body = Encoding.UTF8.GetBytes(answer?.ToJsonString() ?? "{}");
-                context.Response.StatusCode = answer == null ? 404 : 200;
-                context.Response.ContentType = "application/json";
-                context.Response.OutputStream.Write(body);
-                context.Response.Close();
+                try { Reply(context); }
+                catch (Exception) { }
             }
+        }
+
+        void Reply(HttpListenerContext context)
+        {
+            var form = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
+            JsonNode answer;
+            lock (users) answer = Answer(context.Request.Url.AbsolutePath.Substring("/api/".Length), form);
+            var body = Encoding.UTF8.GetBytes(answer?.ToJsonString() ?? "{}");
+            context.Response.StatusCode = answer == null ? 404 : 200;
+            context.Response.ContentType = "application/json";
+            context.Response.OutputStream.Write(body);
+            context.Response.Close();
         }
 
         static int Int(string s) => int.TryParse(s, out var v) ? v : 0;
