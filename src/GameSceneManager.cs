@@ -19,7 +19,6 @@ public class GameSceneManager : MonoBehaviour
 	public GameObject _cardCell;
 	public GameObject _fightScene;
 
-	private List<string> _turnList = new List<string>();
 	private Dictionary<string, int> _playerIndex = new Dictionary<string, int>();
 	private Dictionary<int, Dictionary<string, object>> _fieldInfo = new Dictionary<int, Dictionary<string, object>>();
 
@@ -42,7 +41,6 @@ public class GameSceneManager : MonoBehaviour
 	public void CreateRandList(string message)
 	{
 		string[][] argsList = JsonManager.Read(message)["args"] as string[][];
-		_turnList = new List<string>(argsList[0]);
 		_orderLabel.text = "Order : " + string.Join(" > ", argsList[0]);
 	}
 

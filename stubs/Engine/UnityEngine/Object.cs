@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -128,17 +127,9 @@ namespace UnityEngine
         public static GameObject Find(string name) => Host.InScene().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
 
         /// <summary>Calls the named method on every script of this object, as Unity's SendMessage.</summary>
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName)
         {
-            foreach (var c in components.OfType<MonoBehaviour>().ToList())
-            {
-                var m = c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (m == null) continue;
-                var ps = m.GetParameters();
-                object[] args = ps.Length == 0 ? null : new[] { value is string s && ps[0].ParameterType != typeof(string)
-                    ? Convert.ChangeType(s, ps[0].ParameterType) : value };
-                Host.Run(() => m.Invoke(c, args));
-            }
+            foreach (var c in components.OfType<MonoBehaviour>().ToList()) c.Message(methodName);
         }
     }
 
@@ -152,7 +143,6 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
