@@ -214,8 +214,8 @@ namespace Example
                         icon.text = "master";
                         c._masterIcon = icon.gameObject;
                     });
-                    Button(lobby.gameObject, "Start", lobby, "OnClickStartButton");
-                    Button(lobby.gameObject, "Quit", lobby, "OnClickQuitButton");
+                    Add<SmartLocalization.Editor.LocalizedText>(Button(lobby.gameObject, "Start", lobby, "OnClickStartButton"), "Text").localizedKey = "str_start";
+                    Add<SmartLocalization.Editor.LocalizedText>(Button(lobby.gameObject, "Quit", lobby, "OnClickQuitButton"), "Text").localizedKey = "str_quit";
                     roots.Add(Wire(lobby).gameObject);
                     break;
                 case "GameScene":

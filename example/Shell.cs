@@ -77,6 +77,8 @@ namespace Example
             if (!t.gameObject.activeSelf) return;
             var label = t.GetComponent<UILabel>();
             if (label != null) Console.WriteLine(PathOf(t) + " = " + label.text + ColorName(label.color));
+            var text = t.GetComponent<UnityEngine.UI.Text>();
+            if (text != null) Console.WriteLine(PathOf(t) + " = " + text.text);
             for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i));
         }
 
@@ -110,12 +112,18 @@ namespace Example
                 case "send":
                     Send(words.Length > 1 ? words[1] : "", words.Length > 2 ? words[2] : "");
                     break;
+                case "key":
+                    if (!Enum.TryParse<KeyCode>(rest, out var key)) { Console.WriteLine("keys: " + string.Join(", ", Enum.GetNames<KeyCode>())); break; }
+                    Host.keys.Add(key);
+                    Host.Step(Frame);
+                    Host.keys.Remove(key);
+                    break;
                 case "push":
                     if (Game == null) Console.WriteLine("push: the servers run in another host; push from that one");
                     else Server.Program.Operate(Game, rest);
                     break;
                 default:
-                    Console.WriteLine("commands: open DIALOG | click PATH | type PATH TEXT | send PATH METHOD [ARG...] | push EVENT JSON | wait SECONDS | show | quit");
+                    Console.WriteLine("commands: open DIALOG | click PATH | type PATH TEXT | send PATH METHOD [ARG...] | key NAME | push EVENT JSON | wait SECONDS | show | quit");
                     break;
             }
             return true;

@@ -1,6 +1,5 @@
 using System.Linq;
 using Example;
-using SmartLocalization.Editor;
 using UnityEngine;
 using Xunit;
 
@@ -127,10 +126,13 @@ public class DialogTests : HostTest
         Assert.False(GameManager.Instance.dialogOpened);
         Assert.Equal(GameManager.HeroDialogType.Hero, GameManager.Instance.heroDialogType);
 
-        var text = new GameObject("Text").AddComponent<LocalizedText>();
-        text.localizedKey = "str_title_Shop";
-        Frames(1);
-        Assert.Equal("Shop", text.GetComponent<UnityEngine.UI.Text>().text);
+        Run("open CreateRoom", "key Escape");
+        Assert.Null(Shell.Find("Camera/CreateRoom(Clone)"));
+        Assert.False(GameManager.Instance.dialogOpened);
+
+        Run("open CreateRoom", "type Camera/CreateRoom(Clone)/_titleInput Mine", "click Camera/CreateRoom(Clone)/Create");
+        Assert.True(Until(() => Shell.Find("Lobby/Start/Text")?.GetComponent<UnityEngine.UI.Text>().text == "Start"));
+        Assert.Equal("Quit", Shell.Find("Lobby/Quit/Text").GetComponent<UnityEngine.UI.Text>().text);
     }
 
     [Fact]

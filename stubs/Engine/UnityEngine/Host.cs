@@ -12,6 +12,8 @@ namespace UnityEngine
         public static bool building;
         public static Action<string> sceneBuilder;
         public static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
+        /// <summary>The keys the host holds down; Input.GetKey answers from these.</summary>
+        public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> routines = new List<Coroutine>();

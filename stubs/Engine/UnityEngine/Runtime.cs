@@ -20,10 +20,10 @@ namespace UnityEngine
 
     public enum KeyCode { Escape = 27 }
 
-    /// <summary>No keyboard on this host: no key is ever held.</summary>
+    /// <summary>No keyboard on this host: a key is held only while the host holds it.</summary>
     public static class Input
     {
-        public static bool GetKey(KeyCode key) => false;
+        public static bool GetKey(KeyCode key) => Host.keys.Contains(key);
     }
 
     public class Camera : Behaviour
