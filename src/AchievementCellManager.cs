@@ -46,8 +46,8 @@ public class AchievementCellManager : MonoBehaviour
 		string type = _user_missionDict["type"].ToString();
 
 		_wwwHelper = WWWManager.Instance;
-		// The listener is added on every click, so repeated clicks before a reply stack handlers;
-		// it is removed only on success.
+		// An earlier click's listener is dropped first, so repeated clicks keep one handler.
+		RemoveListener();
 		AddListener();
 		WWWForm wwwForm = new WWWForm();
 		wwwForm.AddField("mission_no", mission_no);
@@ -71,10 +71,11 @@ public class AchievementCellManager : MonoBehaviour
 
 	private void Process(WWW www)
 	{
-		// On error the listener stays attached and the label keeps its old text.
+		// On error the listener is dropped and the label keeps its old text.
 		if (www.error != null)
 		{
 			Debug.Log("[Error : AchievementCellManager.update_user_mission.php] " + www.error);
+			RemoveListener();
 			return;
 		}
 		this._btnLabel.text = "Complete";

@@ -44,6 +44,7 @@ public class AchievementManager : MonoBehaviour
 		if (www.error != null)
 		{
 			Debug.Log("[Error : AchievementManager.get_user_mission_data.php] " + www.error);
+			RemoveListener();
 			return;
 		}
 		Dictionary<string, object> infoDict = JsonManager.Read(www.text);

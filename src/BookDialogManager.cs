@@ -44,6 +44,7 @@ public class BookDialogManager : MonoBehaviour
 		if (www.error != null)
 		{
 			Debug.Log("[Error : BookDialogManager.get_user_monster.php] " + www.error);
+			RemoveListener();
 			return;
 		}
 		Dictionary<string, object> dataDict = JsonManager.Read(www.text);

@@ -38,14 +38,14 @@ public class ChatDialogManager : Singleton<ChatDialogManager>
 		string[] argsList = msgDict["args"] as string[];
 		// Shows only the latest message, replacing the previous text.
 		this.received.text = argsList[0];
+		this.received.color = Color.white;
 	}
 
 	public void GetWhisperMessage(string message)
 	{
 		Dictionary<string, object> msgDict = JsonManager.Read(message);
 		string[][] argsList = msgDict["args"] as string[][];
-		// Whisper args are pairs of sender and text; green colour stays set afterwards for normal
-		// messages too.
+		// Whisper args are pairs of sender and text, shown in green until the next normal message.
 		received.text = argsList[0][0] + " : " + argsList[0][1];
 		received.color = Color.green;
 	}
@@ -53,6 +53,7 @@ public class ChatDialogManager : Singleton<ChatDialogManager>
 	public void OnClickAll()
 	{
 		type = "all";
+		nickname = SecurityPlayerPrefs.GetString("user_nick", string.Empty);
 		Debug.Log("OnClickAll : " + type);
 	}
 	public void OnClickSpecial()

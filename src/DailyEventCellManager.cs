@@ -73,9 +73,10 @@ public class DailyEventCellManager : MonoBehaviour
 	
 	private void Process(WWW www)
 	{
+		// The gift claim is answered once; success does nothing more.
+		RemoveListener();
 		if (www.error != null)
 		{
-			// Success does nothing and never detaches the listener.
 			Debug.Log("[Response : DailyEventCellManager.get_user_event] " + www.error);
 			return;
 		}

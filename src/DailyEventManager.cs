@@ -45,6 +45,7 @@ public class DailyEventManager : MonoBehaviour
 		if (www.error != null)
 		{
 			Debug.Log("[Response : DailyEventManager.get_user_event] " + www.error);
+			RemoveListener();
 			return;
 		}
 		Dictionary<string, object> dataDict =  JsonManager.Read(www.text);
@@ -79,6 +80,15 @@ public class DailyEventManager : MonoBehaviour
 			obj.GetComponent<DailyEventCellManager>().SetCell(data, _new);
 		}
 		_grid.GetComponent<UIGrid>().Reposition();
+	}
+
+	void OnDestroy()
+	{
+		// A reply that comes after the dialog closed must not reach it.
+		if(_wwwHelper != null)
+		{
+			RemoveListener();
+		}
 	}
 
 	public void OnClickScreen()

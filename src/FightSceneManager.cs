@@ -231,6 +231,11 @@ public class FightSceneManager : MonoBehaviour
 		fieldType = Singleton <GameManager> .Instance.StringToInteger(args [0] ["type"].ToString ()); //배경을 위한 필드 정보
 
 
+		Water.SetActive (false); //앞 싸움의 배경은 끈다
+		Fire.SetActive (false);
+		Earth.SetActive (false);
+		Wind.SetActive (false);
+
 		switch (fieldType) { //필드 배경별 덮어씌우기 
 		case 1:
 			Water.SetActive (true);

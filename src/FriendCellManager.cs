@@ -7,6 +7,7 @@ using System.Collections.Generic;
 public class FriendCellManager : MonoBehaviour 
 {
 	private WWWManager _wwwHelper;
+	private WWW _request;
 	private int _buttonType;
 	public UILabel _nameLabel;
 	public UILabel _lvLabel;
@@ -66,7 +67,7 @@ public class FriendCellManager : MonoBehaviour
 		WWWForm postForm = new WWWForm();
 		postForm.AddField("friend_no", toNo);
 		postForm.AddField("type", _buttonType);
-		_wwwHelper.POST("friend/friend_state.php", postForm, true);
+		_request = _wwwHelper.POST("friend/friend_state.php", postForm, true);
 		
 	}
 
@@ -82,9 +83,15 @@ public class FriendCellManager : MonoBehaviour
 	
 	private void Process(WWW www)
 	{
+		// Every row's listener hears each reply; a row reads only its own.
+		if (www != _request)
+		{
+			return;
+		}
 		if (www.error != null)
 		{
 			Debug.Log("[Error : FriendCellManager.friend_state.php] " + www.error);
+			RemoveListener();
 			return;
 		}
 		// On success the row hides and the grid closes the gap.

@@ -37,6 +37,7 @@ public class FriendDialogManager : MonoBehaviour
 		if (www.error != null)
 		{
 			Debug.Log("[Error : FriendDialogManager.get_friend_list.php] " + www.error);
+			RemoveListener();
 			return;
 		}
 		Dictionary<string, object> friendDict = JsonManager.Read(www.text);

@@ -37,12 +37,13 @@ public class ItemDialogManager : MonoBehaviour
 		if (www.error != null)
 		{
 			Debug.Log("[Error : ItemDialogManager.get_user_item.php] " + www.error);
+			RemoveListener();
 			return;
 		}
 		Dictionary<string, object> itemDict = JsonManager.Read(www.text);
 		Dictionary<string, object>[] itemList = itemDict["item_list"] as Dictionary<string, object>[];
-		// The listener is removed only after the coroutine finishes, one frame later, not on
-		// error.
+		// The listener is removed only after the coroutine finishes, one frame later; on error,
+		// at once.
 		StartCoroutine(SetListState(itemList));
 	}
 

@@ -89,7 +89,7 @@ public class PlayerManager : MonoBehaviour
                 }
                 break;
             case 2:
-                if (target.GetComponentInChildren<StateManager> ().type == 1 && target.GetComponentInChildren<StateManager> ().type == 3)
+                if (target.GetComponentInChildren<StateManager> ().type == 1 || target.GetComponentInChildren<StateManager> ().type == 3)
                 {
                     transform.parent.GetComponent<StateManager>().SecondAttack();
                 }

@@ -47,10 +47,10 @@ public class PopupManager : Singleton<PopupManager>
         if(msgWidth > boxWidth)
         {
             float value = msgLabel.floatSpacingX;
-            // Example: font size 10, spacing 0, 30 characters gives 0 + 29 - 3 = 26. Insert throws
-            // if pos falls outside 0..msg.Length.
+            // Example: font size 10, spacing 0, 30 characters gives 0 + 29 - 3 = 26. A position past
+            // the end of the message breaks after its last character.
             int pos = (int)(msgLabel.fontSize * value + (msg.Length - 1)) - 3;
-            msgLabel.text = msg.Insert(pos, "\n");
+            msgLabel.text = msg.Insert(System.Math.Min(pos, msg.Length), "\n");
             msgBox.GetComponent<UISprite>().height = msgLabel.height * 2;
             background.GetComponent<UISprite>().height = msgBox.GetComponent<UISprite>().height + 100;
         }

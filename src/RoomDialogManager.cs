@@ -106,6 +106,8 @@ public class RoomDialogManager : MonoBehaviour {
 		System.Collections.Generic.List<Transform> list = _grid.GetComponent<UIGrid> ().GetChildList();
 		for (int i = 0; i < list.Count; i++) {
 			if (list[i].name.CompareTo (room_id[0].ToString ()) == 0) {
+				// Destroy waits for the end of the frame; detached now, the cell is not laid out again.
+				list[i].parent = null;
 				Destroy (((Component)(list [i])).gameObject);
 				list.Remove (list[i]);
 			}

@@ -14,7 +14,7 @@ public class RoomManager : MonoBehaviour {
 		if (name.Contains ("mem")) {
 			player = index+1;
 		} else if (name.Contains ("turn")) {
-			turn = (index+1) * 10;
+			turn = index * 10;
 		} else if (name.Contains ("reward")) {
 			reward = (index+3) * 1000;
 		}

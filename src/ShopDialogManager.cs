@@ -13,6 +13,7 @@ public class ShopDialogManager : MonoBehaviour {
 	public GameObject _diceGrid;
 
 	private WWWManager _wwwHelper = null;
+	private WWW _request;
 	/// <summary>
 	/// -1 means no refresh time has arrived yet.
 	/// </summary>
@@ -43,7 +44,7 @@ public class ShopDialogManager : MonoBehaviour {
 		AddListener();
 		WWWForm form = new WWWForm();
 		form.AddField("refresh", refresh);
-        _wwwHelper.POST("shop/get_shop_list.php", form, true);
+        _request = _wwwHelper.POST("shop/get_shop_list.php", form, true);
 
 	}
 
@@ -56,8 +57,13 @@ public class ShopDialogManager : MonoBehaviour {
 	}
 	
 	void Process(WWW www) {
+		// Other screens' replies reach this listener too; only the shop list's own is read.
+		if (www != _request) {
+			return;
+		}
 		if(www.error != null) {
 			Debug.Log("[Error : ShopDialogManager.get_shop_list.php] " + www.error);
+			RemoveListener();
 			return;
 		}
 		else {
@@ -148,7 +154,7 @@ public class ShopDialogManager : MonoBehaviour {
 
 	/// <summary>
 	/// For example, 3725 seconds shows 01:02:05. Hours wrap at a day, so 90000 also shows 01:00:00.
-	/// At zero or below, a refresh is requested instead.
+	/// At zero or below, a refresh is requested instead, and the countdown starts again with its answer.
 	/// </summary>
 	IEnumerator SetTime(float delayTime){
 		yield return new WaitForSeconds(delayTime);
@@ -160,6 +166,7 @@ public class ShopDialogManager : MonoBehaviour {
 		}
 		else if (_serverTime <= 0){
 			OnClickRefresh();
+			yield break;
 		}
 		_serverTime--;	
 		StartCoroutine(SetTime(1f));

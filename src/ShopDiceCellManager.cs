@@ -6,6 +6,7 @@ public class ShopDiceCellManager : MonoBehaviour {
 	
 	private DiceData _diceObj;
 	private WWWManager _wwwHelper = null;
+	private WWW _request;
 	private bool _ownDice;
 
 	/// <summary>
@@ -40,7 +41,7 @@ public class ShopDiceCellManager : MonoBehaviour {
 		form.AddField("dice_no", _diceNo);
 		// The price is sent along with the dice number.
 		form.AddField("price", _diceObj.PRICE);
-		_wwwHelper.POST("shop/buy_dice.php", form, true);
+		_request = _wwwHelper.POST("shop/buy_dice.php", form, true);
 	}
 
 	void AddListener() {
@@ -52,8 +53,13 @@ public class ShopDiceCellManager : MonoBehaviour {
 	}
 
 	void Process(WWW www) {
+		// Every reply on the shared event reaches each listening cell; only this cell's purchase is read.
+		if (www != _request) {
+			return;
+		}
 		if(www.error != null) {
 			Debug.Log("[Error : DiceCellManager.buy_dice.php] " + www.error);
+			RemoveListener();
 			return;
 		}
 		else {

@@ -47,6 +47,7 @@ public class ShopItemCardCell : MonoBehaviour {
 	void Process(WWW www) {
 		if(www.error != null) {
 			Debug.Log("[Error : ShopItemCardCell.buy_item.php] " + www.error);
+			RemoveListener();
 			return;
 		}
 		else {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 public class ShopMonsterCardCellManager : MonoBehaviour {
 	WWWManager _wwwHelper = null;
+	WWW _request;
 	bool _ownItem;
 	public UILabel _nameLabel;
 	public UILabel _priceLabel;
@@ -37,7 +38,7 @@ public class ShopMonsterCardCellManager : MonoBehaviour {
 		AddListener();
 		WWWForm form = new WWWForm();
 		form.AddField("tag", tag);
-		_wwwHelper.POST("shop/buy_card.php", form, true);
+		_request = _wwwHelper.POST("shop/buy_card.php", form, true);
 	}
 
 	void AddListener() {
@@ -49,8 +50,13 @@ public class ShopMonsterCardCellManager : MonoBehaviour {
 	}
 	
 	void Process(WWW www) {
+		// Every reply on the shared event reaches each listening cell; only this cell's purchase is read.
+		if (www != _request) {
+			return;
+		}
 		if(www.error != null) {
 			Debug.Log("[Error : MonsterCardCellManager.buy_card.php] " + www.error);
+			RemoveListener();
 			return;
 		}
 		else {

@@ -20,7 +20,7 @@ public class UIScaleAnimation : MonoBehaviour
         // Grows to 1.15, then StopScale bounces it back to 1 after 0.06 s.
         TweenScale startAct = TweenScale.Begin(prefab, 0.06f, new Vector3(1.15f, 1.15f, 1.15f));
         startAct.duration = 0.06f;
-        startAct.delay = 0.06f;
+        startAct.delay = 0f;
         startAct.method = UITweener.Method.BounceIn;
 
         StartCoroutine(StopScale(prefab, 0.06f));

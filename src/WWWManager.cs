@@ -9,14 +9,13 @@ public class WWWManager : Singleton<WWWManager> {
 
 	public string serverUrl = "http://203.0.113.10/api/";
 
-	GameObject loadingPrefab;
 	WWW www;
 
 	public void GET( string url ) {
 		www = new WWW (serverUrl + url.ToString ());
 		StartCoroutine( WaitForRequest( www ) );
 	}
-	public void POST( string url, WWWForm form, bool loading=true ) {
+	public WWW POST( string url, WWWForm form, bool loading=true ) {
 
 		if (form == null) {
 			form = new WWWForm ();
@@ -42,9 +41,11 @@ public class WWWManager : Singleton<WWWManager> {
 
 		www = new WWW (serverUrl + url.ToString (), form);
 		StartCoroutine( WaitForRequest( www, loading ) );
+		return www;
 	}
 
 	IEnumerator WaitForRequest(WWW response, bool loading=true) {
+		GameObject loadingPrefab = null;
 
 		if ( loading ) {
 			loadingPrefab = (GameObject)Instantiate(Resources.Load("Prefabs/UI/Loading"), new Vector3(0,0,0), Quaternion.identity);

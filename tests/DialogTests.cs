@@ -94,18 +94,44 @@ public class DialogTests : HostTest
         Run("click " + shop + "CardsView/Cards/" + card);
         Assert.True(Until(shop + "CardsView/Cards/" + card + "/_nameLabel", "Selled"));
         Assert.False(Shell.Find(shop + "CardsView/Cards/" + card).GetComponent<Collider>().enabled);
-        Assert.Equal(Color.black, Tint<UILabel>(shop + "DiceView/Dice/Dice(Clone)[0]/_priceLabel"));
-        Run("click " + shop + "DiceView/Dice/Dice(Clone)[0]", "click " + shop + "DiceView/Dice/Dice(Clone)[1]");
-        Assert.False(Shell.Find(shop + "DiceView/Dice/Dice(Clone)[0]").GetComponent<Collider>().enabled);
-        Assert.True(Until(() => Tint<UILabel>(shop + "DiceView/Dice/Dice(Clone)[1]/_priceLabel") == Color.black));
+        const string dice = shop + "DiceView/Dice/Dice(Clone)";
+        Assert.Equal(Color.black, Tint<UILabel>(dice + "[0]/_priceLabel"));
+        using (var elsewhere = new System.Net.Http.HttpClient())
+            elsewhere.PostAsync(web.Url + "shop/buy_dice.php", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { ["user_no"] = "1", ["dice_no"] = "3" })).Result.Dispose();
+        Run("click " + dice + "[0]", "click " + dice + "[2]", "click " + dice + "[1]");
+        Assert.False(Shell.Find(dice + "[0]").GetComponent<Collider>().enabled);
+        Assert.True(Until(() => Tint<UILabel>(dice + "[1]/_priceLabel") == Color.black && log.ToString().Contains("response : {\"rs\":0}")));
+        Frames(1);
+        Assert.Equal(Color.white, Tint<UILabel>(dice + "[2]/_priceLabel"));
+        Assert.Null(Shell.Find("Camera/Loading(Clone)"));
         Run("click " + shop + "ItemsView/Items/2");
         Assert.True(Until(() => log.ToString().Split("response : {\"rs\":1}").Length == 4));
         Run("click " + shop + "Refresh");
         Assert.True(Until(() => Shell.Find(shop + "CardsView/Cards/" + card) == null && Cells(shop + "CardsView/Cards") == 3));
         Assert.Equal(2, Cells(shop + "ItemsView/Items"));
         Assert.Equal(3, Cells(shop + "DiceView/Dice"));
+
+        const string list = "response : {\"itemList\"";
+        int lists = Count(list);
+        for (int i = 0; i < 3610; i++) Host.Step(1f);
+        Assert.True(Until(() => Count(list) == lists + 1));
+        for (int i = 0; i < 5; i++) Host.Step(1f);
+        Frames(10);
+        Assert.Equal(lists + 1, Count(list));
         Run("open Item");
         Assert.True(Until("Camera/Item(Clone)/ItemsView/Items/2/_discLabel", "DEF + 1"));
+
+        web.Stop();
+        card = Shell.Find(shop + "CardsView/Cards").transform.GetChild(0).name;
+        foreach (var (cell, error) in new[] { (dice + "[2]", "[Error : DiceCellManager.buy_dice.php]"), (shop + "CardsView/Cards/" + card, "[Error : MonsterCardCellManager.buy_card.php]") })
+        {
+            Run("click " + cell);
+            Assert.True(Until(() => Count(error) == 1));
+            Run("click " + cell);
+            Assert.True(Until(() => Count(error) == 2));
+            Frames(5);
+            Assert.Equal(2, Count(error));
+        }
     }
 
     [Fact]
@@ -148,6 +174,9 @@ public class DialogTests : HostTest
         Assert.Equal(new string('x', 26) + "\n" + new string('x', 4), Text(popup + "msgLabel"));
         Assert.Equal(80, Shell.Find(popup + "msgBox").GetComponent<UISprite>().height);
         Assert.Equal(180, Shell.Find(popup + "background").GetComponent<UISprite>().height);
+        Shell.Find(popup + "msgLabel").GetComponent<UILabel>().floatSpacingX = 1f;
+        Run("send Camera/Popup(Clone) Init 2 Title " + new string('x', 30));
+        Assert.Equal(new string('x', 30) + "\n", Text(popup + "msgLabel"));
         Run("click " + popup + "OK", "click " + popup + "Cancel", "click " + popup + "Close");
         Assert.Contains("popup : OK\npopup : Cancel", log.ToString().Replace("\r", ""));
         Frames(1);
@@ -176,13 +205,21 @@ public class DialogTests : HostTest
         Assert.True(Until(() => Shell.Find("Camera/ScoreEffect(Clone)") == null));
     }
 
+    int Count(string text) => log.ToString().Split(text).Length - 1;
+
     [Fact]
-    public void AWebErrorReachesTheDialogAndLeavesItsCellsUnbuilt()
+    public void AWebErrorReachesOnlyItsDialogAndLeavesItsCellsUnbuilt()
     {
         web.Stop();
-        Run("open Item");
-        Assert.True(Until(() => log.ToString().Contains("[Error : ItemDialogManager.get_user_item.php]")));
+        string[] errors = { "[Error : FriendDialogManager.get_friend_list.php]", "[Error : ItemDialogManager.get_user_item.php]", "[Error : ShopDialogManager.get_shop_list.php]" };
+        foreach (var (command, error) in new[] { ("open Friend", errors[0]), ("open Item", errors[1]), ("open Shop", errors[2]), ("click Camera/Shop(Clone)/Refresh", errors[2]), ("open Friend", errors[0]) })
+        {
+            int before = Count(error);
+            Run(command);
+            Assert.True(Until(() => Count(error) > before));
+        }
         Frames(5);
+        Assert.Equal(new[] { 2, 1, 2 }, errors.Select(Count));
         Assert.Equal(0, Cells("Camera/Item(Clone)/ItemsView/Items"));
     }
 }

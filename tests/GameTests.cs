@@ -86,6 +86,8 @@ public class GameTests : HostTest
         Run("send FightScene/Attacker/Model OnTriggerEnter FightScene/Defender/Model");
         Assert.False(attacker.GetComponent<StateManager>().stop);
         Assert.True(body.GetBool("Atk1") && !body.GetBool("Run"));
+        Run("send FightScene/Defender/Model NextAttack 0");
+        Assert.Equal(ANI_STATE.Dmg, Shell.Find("FightScene/Defender").GetComponent<StateManager>().playerState);
         Run("send FightScene/Attacker/Model NextAttack 0", "send FightScene/Attacker/Model Finish");
         Assert.True(body.GetBool("Atk2"));
         Assert.Equal(ANI_STATE.Die1, Shell.Find("FightScene/Defender").GetComponent<StateManager>().playerState);

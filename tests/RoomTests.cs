@@ -20,13 +20,17 @@ public class RoomTests : HostTest
         Assert.True(Until("Camera/Room(Clone)/_emtLabel", "Empty"));
         using var bob = new Peer(game.Port, 2, "bob");
         using var carol = new Peer(game.Port, 3, "carol");
+        using var dave = new Peer(game.Port, 4, "dave");
         bob.Emit("create", Create("bob", 2));
         Assert.True(Until(Rooms + "1/_mbLabel", "1/2"));
         Assert.Equal("bob's", Text(Rooms + "1/_titleLabel"));
         carol.Emit("create", Create("carol", 3));
         Assert.True(Until(() => Shell.Find(Rooms + "2") != null));
+        dave.Emit("create", Create("dave", 2));
+        Assert.True(Until(() => Shell.Find(Rooms + "3") != null));
         carol.Emit("leave", null);
         Assert.True(Until(() => Shell.Find(Rooms + "2") == null));
+        Assert.Equal(-100f, Shell.Find(Rooms + "3").transform.localPosition.y);
 
         Run("click Camera/Room(Clone)/Enter");
         const string join = "{\"room_id\":\"1\",\"user_no\":3,\"user_nick\":\"carol\"}";
@@ -69,7 +73,7 @@ public class RoomTests : HostTest
         Run("open CreateRoom", "click Camera/CreateRoom(Clone)/Create", "type Camera/CreateRoom(Clone)/_titleInput ElevenChars", "click Camera/CreateRoom(Clone)/Create");
         Frames(2);
         Assert.Equal(0, GameManager.Instance.room_state);
-        Run("click Camera/CreateRoom(Clone)/mem3", "click Camera/CreateRoom(Clone)/turn1", "click Camera/CreateRoom(Clone)/reward2",
+        Run("click Camera/CreateRoom(Clone)/mem3", "click Camera/CreateRoom(Clone)/turn2", "click Camera/CreateRoom(Clone)/reward2",
             "type Camera/CreateRoom(Clone)/_titleInput Mine", "click Camera/CreateRoom(Clone)/Create");
         Assert.Equal((4, 20, 5000, 1), (GameManager.Instance.roomPlayer, GameManager.Instance.roomTurn, GameManager.Instance.roomReward, GameManager.Instance.room_state));
         Assert.True(InScene("Lobby"));
