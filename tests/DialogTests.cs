@@ -97,7 +97,7 @@ public class DialogTests : HostTest
         const string dice = shop + "DiceView/Dice/Dice(Clone)";
         Assert.Equal(Color.black, Tint<UILabel>(dice + "[0]/_priceLabel"));
         using (var elsewhere = new System.Net.Http.HttpClient())
-            elsewhere.PostAsync(web.Url + "shop/buy_dice.php", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { ["user_no"] = "1", ["dice_no"] = "3" })).Result.Dispose();
+            elsewhere.Send(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, web.Url + "shop/buy_dice.php") { Content = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { ["user_no"] = "1", ["dice_no"] = "3" }) }).Dispose();
         Run("click " + dice + "[0]", "click " + dice + "[2]", "click " + dice + "[1]");
         Assert.False(Shell.Find(dice + "[0]").GetComponent<Collider>().enabled);
         Assert.True(Until(() => Tint<UILabel>(dice + "[1]/_priceLabel") == Color.black && log.ToString().Contains("response : {\"rs\":0}")));
