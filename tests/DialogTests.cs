@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -96,8 +98,8 @@ public class DialogTests : HostTest
         Assert.False(Shell.Find(shop + "CardsView/Cards/" + card).GetComponent<Collider>().enabled);
         const string dice = shop + "DiceView/Dice/Dice(Clone)";
         Assert.Equal(Color.black, Tint<UILabel>(dice + "[0]/_priceLabel"));
-        using (var elsewhere = new System.Net.Http.HttpClient())
-            elsewhere.Send(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, web.Url + "shop/buy_dice.php") { Content = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { ["user_no"] = "1", ["dice_no"] = "3" }) }).Dispose();
+        using (var elsewhere = new HttpClient())
+            elsewhere.Send(new HttpRequestMessage(HttpMethod.Post, web.Url + "shop/buy_dice.php") { Content = new FormUrlEncodedContent(new Dictionary<string, string> { ["user_no"] = "1", ["dice_no"] = "3" }) }).Dispose();
         Run("click " + dice + "[0]", "click " + dice + "[2]", "click " + dice + "[1]");
         Assert.False(Shell.Find(dice + "[0]").GetComponent<Collider>().enabled);
         Assert.True(Until(() => Tint<UILabel>(dice + "[1]/_priceLabel") == Color.black && log.ToString().Contains("response : {\"rs\":0}")));
@@ -105,7 +107,7 @@ public class DialogTests : HostTest
         Assert.Equal(Color.white, Tint<UILabel>(dice + "[2]/_priceLabel"));
         Assert.Null(Shell.Find("Camera/Loading(Clone)"));
         Run("click " + shop + "ItemsView/Items/2");
-        Assert.True(Until(() => log.ToString().Split("response : {\"rs\":1}").Length == 4));
+        Assert.True(Until(() => Count("response : {\"rs\":1}") == 3));
         Run("click " + shop + "Refresh");
         Assert.True(Until(() => Shell.Find(shop + "CardsView/Cards/" + card) == null && Cells(shop + "CardsView/Cards") == 3));
         Assert.Equal(2, Cells(shop + "ItemsView/Items"));
