@@ -27,10 +27,10 @@ public class AchievementCellManager : MonoBehaviour
 		int goal = _missionObj.GOAL;
 		// The server count, cnt, drives both the title and the button; reaching goal switches the
 		// label to Reward.
-		int main = GameManager.Instance.StringToInteger(_user_missionDict["cnt"].ToString());
+		int count = GameManager.Instance.StringToInteger(_user_missionDict["cnt"].ToString());
 
-		_titleLabel.text = _missionObj.NAME + " (" + main + "/" + goal + ")";
-		if(main >= goal)
+		_titleLabel.text = _missionObj.NAME + " (" + count + "/" + goal + ")";
+		if(count >= goal)
 		{
 			_btnLabel.text = "Reward";
 		}

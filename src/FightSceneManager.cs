@@ -62,7 +62,7 @@ public class FightSceneManager : MonoBehaviour
 	}
 
 	
-	void SeekButtons(){
+	void ShowButtons(){
 		for( int i = 0 ; i < buttons.Count; i++){
 			Debug.Log (buttons.Count);
 			buttonOn = true;
@@ -220,7 +220,7 @@ public class FightSceneManager : MonoBehaviour
 	public void Make(string message){
 
 		if( !buttonOn ){ //버튼 활성화 유무
-			SeekButtons ();
+			ShowButtons ();
 		}
 
 		var json = JsonManager.Read (message);

@@ -128,7 +128,7 @@ public class GameSceneManager : MonoBehaviour
 		_timeLabel.text = Int(Args(message)[0]["time"]).ToString();
 	}
 
-	public void FigntSceneMove(string message)
+	public void FightSceneMove(string message)
 	{
 		_fightScene.SetActive(true);
 		_fightScene.GetComponent<FightSceneManager>().Make(message);

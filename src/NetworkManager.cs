@@ -69,7 +69,7 @@ public class NetworkManager : Singleton<NetworkManager>
             {
                 // StartCoroutine must run on the main thread, which is why it is wrapped in a
                 // queued action.
-                StartCoroutine(NonBlockThread(e.Message.Event, e.Message.MessageText));
+                StartCoroutine(DispatchEvent(e.Message.Event, e.Message.MessageText));
             });
         }
     }
@@ -85,7 +85,7 @@ public class NetworkManager : Singleton<NetworkManager>
     /// <summary>
     /// Routes one server event by name to its handler on the main thread.
     /// </summary>
-    private IEnumerator NonBlockThread(string evt, string msg)
+    private IEnumerator DispatchEvent(string evt, string msg)
     {
         // Yielding a plain object makes Unity resume next frame, so every handler runs one frame
         // after its action is dequeued.
@@ -118,10 +118,10 @@ public class NetworkManager : Singleton<NetworkManager>
                 }
                 break;
             case "enter":
-                LobbySceneManager allManager = FindObjectOfType<LobbySceneManager>();
-                if (allManager != null)
+                LobbySceneManager enter_lobbyManager = FindObjectOfType<LobbySceneManager>();
+                if (enter_lobbyManager != null)
                 {
-                    allManager.EnterRoom(Message);
+                    enter_lobbyManager.EnterRoom(Message);
                 }
                 break;
             case "join":
@@ -180,10 +180,10 @@ public class NetworkManager : Singleton<NetworkManager>
                 }
                 break;
             case "choice_card":
-                GameSceneManager gameManager = FindObjectOfType<GameSceneManager>();
-                if (gameManager != null)
+                GameSceneManager choice_cardManager = FindObjectOfType<GameSceneManager>();
+                if (choice_cardManager != null)
                 {
-                    gameManager.SelectCard(Message);
+                    choice_cardManager.SelectCard(Message);
                 }
                 break;
             case "create_rand_array":
@@ -238,10 +238,10 @@ public class NetworkManager : Singleton<NetworkManager>
                 }
                 break;
             case "Fight":
-                GameSceneManager fightSceneManager = FindObjectOfType<GameSceneManager>();
-                if (fightSceneManager != null)
+                GameSceneManager fight_gameSceneManager = FindObjectOfType<GameSceneManager>();
+                if (fight_gameSceneManager != null)
                 {
-                    fightSceneManager.FigntSceneMove(Message);
+                    fight_gameSceneManager.FightSceneMove(Message);
                 }
                 break;
             case "Tax":
@@ -283,10 +283,10 @@ public class NetworkManager : Singleton<NetworkManager>
                 }
                 break;
             case "sync_time":
-                GameSceneManager syncTime = FindObjectOfType<GameSceneManager>();
-                if (syncTime != null)
+                GameSceneManager syncTimeManager = FindObjectOfType<GameSceneManager>();
+                if (syncTimeManager != null)
                 {
-                    syncTime.SyncTime(Message);
+                    syncTimeManager.SyncTime(Message);
                 }
                 break;
             default:

@@ -40,7 +40,7 @@ public class PlayerManager : MonoBehaviour
             switch (type)
             {
                 case 1:
-                    g_player.GetComponent<StateManager>().FistAttack();
+                    g_player.GetComponent<StateManager>().FirstAttack();
                     break;
                 case 2:
                     // Types 2 and 3 only chain into a second attack when contact comes mid-run, so

@@ -17,7 +17,7 @@ public class ShopDialogManager : MonoBehaviour {
 	/// <summary>
 	/// -1 means no refresh time has arrived yet.
 	/// </summary>
-	private double _serverTime = -1;
+	private double _refreshTime = -1;
 	private List<DiceData> _diceList;
 	private int _refresh;
 
@@ -36,7 +36,7 @@ public class ShopDialogManager : MonoBehaviour {
 		_refresh = refresh;
 		// Stops the running countdown before a new request is sent.
 		StopAllCoroutines();
-		_serverTime++;
+		_refreshTime++;
 
 		if (_wwwHelper == null) {
 			_wwwHelper = WWWManager.Instance;
@@ -73,7 +73,7 @@ public class ShopDialogManager : MonoBehaviour {
 			Dictionary<string, object>[] dice_list = dict ["dice_list"] as Dictionary<string, object>[];			
 			// SetTime treats this value as the number of seconds left before the next shop
 			// refresh.
-			_serverTime = GameManager.Instance.StringToInteger(dict ["refresh_time"].ToString ());
+			_refreshTime = GameManager.Instance.StringToInteger(dict ["refresh_time"].ToString ());
 
 			SetCardTab (card_data);
 			// The item and dice tabs are never cleared, so building them again would duplicate
@@ -158,17 +158,17 @@ public class ShopDialogManager : MonoBehaviour {
 	/// </summary>
 	IEnumerator SetTime(float delayTime){
 		yield return new WaitForSeconds(delayTime);
-		if (_serverTime > 0){
-			double hour = Math.Truncate(_serverTime % (24 * 3600) / 3600);
-			double min = Math.Truncate(_serverTime % 3600 / 60);
-			double sec = Math.Truncate(_serverTime % 60);
+		if (_refreshTime > 0){
+			double hour = Math.Truncate(_refreshTime % (24 * 3600) / 3600);
+			double min = Math.Truncate(_refreshTime % 3600 / 60);
+			double sec = Math.Truncate(_refreshTime % 60);
 			_timeLabel.text = String.Format("{0:00}:{1:00}:{2:00}", hour, min, sec);
 		}
-		else if (_serverTime <= 0){
+		else if (_refreshTime <= 0){
 			OnClickRefresh();
 			yield break;
 		}
-		_serverTime--;	
+		_refreshTime--;	
 		StartCoroutine(SetTime(1f));
 	}
 

@@ -47,10 +47,10 @@ public class StateManager : MonoBehaviour
                 Run();
                 break;
             case 2:
-                FistAttack();
+                FirstAttack();
                 break;
             case 3:
-                FistAttack();
+                FirstAttack();
                 break;
         }
     }
@@ -81,7 +81,7 @@ public class StateManager : MonoBehaviour
         }
     }
 
-    public void FistAttack()
+    public void FirstAttack()
     {
         Singleton<AnimationManager>.Instance.SetAni(playerState, ANI_STATE.Atk1, gameObject.transform.GetComponentInChildren<Animator>());
         playerState = ANI_STATE.Atk1;
