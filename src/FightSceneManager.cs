@@ -50,10 +50,6 @@ public class FightSceneManager : MonoBehaviour
 
 	float moveSpeed = 10.0f;
 
-	static Dictionary<string, int> bx;
-	static Dictionary<string, int> bz;
-	static Dictionary<string, int> ca;
-
 	public  bool buttonOn = true;
 
 	void Start()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Sits on a child of the fighter; every lookup goes through transform.parent's StateManager, so it
@@ -12,7 +11,6 @@ public class PlayerManager : MonoBehaviour
     int type;
 
     bool fightEnd = false;
-    static Dictionary<string, int> cb;
 
     void Start()
     {
