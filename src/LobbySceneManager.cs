@@ -73,7 +73,7 @@ public class LobbySceneManager : MonoBehaviour
 	{
 		Dictionary<string, object> messageDict = JsonManager.Read(message);
 		Dictionary<string, object>[] argsList = messageDict["args"] as Dictionary<string, object>[];	
-		Dictionary<string, object> dataDict = argsList[0] as Dictionary<string, object>;
+		Dictionary<string, object> dataDict = argsList[0];
 
 		int state = GameManager.Instance.StringToInteger(dataDict["rs"].ToString());
 		if(state == 1)

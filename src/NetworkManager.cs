@@ -85,12 +85,11 @@ public class NetworkManager : Singleton<NetworkManager>
     /// <summary>
     /// Routes one server event by name to its handler on the main thread.
     /// </summary>
-    private IEnumerator DispatchEvent(string evt, string msg)
+    private IEnumerator DispatchEvent(string evt, string message)
     {
         // Yielding a plain object makes Unity resume next frame, so every handler runs one frame
         // after its action is dequeued.
-        yield return msg;
-        string Message = msg;
+        yield return message;
 
         // Event names match exactly, including the capitalised "Fight" and "Tax"; unknown names
         // are ignored.
@@ -100,7 +99,7 @@ public class NetworkManager : Singleton<NetworkManager>
                 Singleton<IntroSceneManager>.Instance.Response();
                 break;
             case "register":
-                Singleton<IntroSceneManager>.Instance.Enter(Message);
+                Singleton<IntroSceneManager>.Instance.Enter(message);
                 break;
             case "close":
                 ChatDialogManager chatManager = FindObjectOfType<ChatDialogManager>();
@@ -114,49 +113,49 @@ public class NetworkManager : Singleton<NetworkManager>
                 RoomDialogManager roomManager = FindObjectOfType<RoomDialogManager>();
                 if (roomManager != null)
                 {
-                    roomManager.Response(Message);
+                    roomManager.Response(message);
                 }
                 break;
             case "enter":
                 LobbySceneManager enter_lobbyManager = FindObjectOfType<LobbySceneManager>();
                 if (enter_lobbyManager != null)
                 {
-                    enter_lobbyManager.EnterRoom(Message);
+                    enter_lobbyManager.EnterRoom(message);
                 }
                 break;
             case "join":
                 LobbySceneManager join_lobbyManager = FindObjectOfType<LobbySceneManager>();
                 if (join_lobbyManager != null)
                 {
-                    join_lobbyManager.JoinPlayer(Message);
+                    join_lobbyManager.JoinPlayer(message);
                 }
                 break;
             case "leave":
                 LobbySceneManager leave_lobbyManager = FindObjectOfType<LobbySceneManager>();
                 if (leave_lobbyManager != null)
                 {
-                    leave_lobbyManager.LeavePlayer(Message);
+                    leave_lobbyManager.LeavePlayer(message);
                 }
                 break;
             case "room_create":
                 RoomDialogManager create_roomManager = FindObjectOfType<RoomDialogManager>();
                 if (create_roomManager != null)
                 {
-                    create_roomManager.CreateNewRoom(Message);
+                    create_roomManager.CreateNewRoom(message);
                 }
                 break;
             case "room_update":
                 RoomDialogManager update_roomManager = FindObjectOfType<RoomDialogManager>();
                 if (update_roomManager != null)
                 {
-                    update_roomManager.UpdateRoomState(Message);
+                    update_roomManager.UpdateRoomState(message);
                 }
                 break;
             case "room_remove":
                 RoomDialogManager remove_roomManager = FindObjectOfType<RoomDialogManager>();
                 if (remove_roomManager != null)
                 {
-                    remove_roomManager.RemoveRoom(Message);
+                    remove_roomManager.RemoveRoom(message);
                 }
                 break;
             case "room_empty":
@@ -167,10 +166,10 @@ public class NetworkManager : Singleton<NetworkManager>
                 }
                 break;
             case "chat":
-                Singleton<ChatDialogManager>.Instance.GetMessage(Message);
+                Singleton<ChatDialogManager>.Instance.GetMessage(message);
                 break;
             case "whisper":
-                Singleton<ChatDialogManager>.Instance.GetWhisperMessage(Message);
+                Singleton<ChatDialogManager>.Instance.GetWhisperMessage(message);
                 break;
             case "start":
                 LobbySceneManager start_lobbyManager = FindObjectOfType<LobbySceneManager>();
@@ -183,35 +182,35 @@ public class NetworkManager : Singleton<NetworkManager>
                 GameSceneManager choice_cardManager = FindObjectOfType<GameSceneManager>();
                 if (choice_cardManager != null)
                 {
-                    choice_cardManager.SelectCard(Message);
+                    choice_cardManager.SelectCard(message);
                 }
                 break;
             case "create_rand_array":
                 GameSceneManager create_rand_arrayManager = FindObjectOfType<GameSceneManager>();
                 if (create_rand_arrayManager != null)
                 {
-                    create_rand_arrayManager.CreateRandList(Message);
+                    create_rand_arrayManager.CreateRandList(message);
                 }
                 break;
             case "change_turn":
                 GameSceneManager change_turnManager = FindObjectOfType<GameSceneManager>();
                 if (change_turnManager != null)
                 {
-                    change_turnManager.ChangeTurn(Message);
+                    change_turnManager.ChangeTurn(message);
                 }
                 break;
             case "get_new_card":
                 GameSceneManager get_new_cardManager = FindObjectOfType<GameSceneManager>();
                 if (get_new_cardManager != null)
                 {
-                    get_new_cardManager.GetCard(Message);
+                    get_new_cardManager.GetCard(message);
                 }
                 break;
             case "dice_value":
                 GameSceneManager dice_valueManager = FindObjectOfType<GameSceneManager>();
                 if (dice_valueManager != null)
                 {
-                    dice_valueManager.OutputValue(Message);
+                    dice_valueManager.OutputValue(message);
                 }
                 break;
             // Both this event and "dice_value" are passed to OutputValue, which must handle either
@@ -220,73 +219,73 @@ public class NetworkManager : Singleton<NetworkManager>
                 GameSceneManager nowindex_valueManager = FindObjectOfType<GameSceneManager>();
                 if (nowindex_valueManager != null)
                 {
-                    nowindex_valueManager.OutputValue(Message);
+                    nowindex_valueManager.OutputValue(message);
                 }
                 break;
             case "field_state":
                 GameSceneManager gameFieldManager = FindObjectOfType<GameSceneManager>();
                 if (gameFieldManager != null)
                 {
-                    gameFieldManager.FieldStateInfo(Message);
+                    gameFieldManager.FieldStateInfo(message);
                 }
                 break;
             case "disposition_monster":
                 GameSceneManager dispositionManager = FindObjectOfType<GameSceneManager>();
                 if (dispositionManager != null)
                 {
-                    dispositionManager.DispositionMonster(Message);
+                    dispositionManager.DispositionMonster(message);
                 }
                 break;
             case "Fight":
                 GameSceneManager fight_gameSceneManager = FindObjectOfType<GameSceneManager>();
                 if (fight_gameSceneManager != null)
                 {
-                    fight_gameSceneManager.FightSceneMove(Message);
+                    fight_gameSceneManager.FightSceneMove(message);
                 }
                 break;
             case "Tax":
                 GameSceneManager taxSceneManager = FindObjectOfType<GameSceneManager>();
                 if (taxSceneManager != null)
                 {
-                    taxSceneManager.TaxPayment(Message);
+                    taxSceneManager.TaxPayment(message);
                 }
                 break;
             case "fight_type":
                 FightSceneManager fightManager = FindObjectOfType<FightSceneManager>();
                 if (fightManager != null)
                 {
-                    fightManager.GetFightType(Message);
+                    fightManager.GetFightType(message);
                 }
                 break;
             case "deck_list":
-                Singleton<GameManager>.Instance.SetDeckList(Message);
+                Singleton<GameManager>.Instance.SetDeckList(message);
                 break;
             case "change_deck":
                 ProfileDialogManager profileManager = FindObjectOfType<ProfileDialogManager>();
                 if (profileManager != null)
                 {
-                    profileManager.SyncDeckList(Message);
+                    profileManager.SyncDeckList(message);
                 }
                 break;
             case "previous_data":
                 LoadingSceneManager loadingManager = FindObjectOfType<LoadingSceneManager>();
                 if (loadingManager != null)
                 {
-                    loadingManager.CheckPlayingData(Message);
+                    loadingManager.CheckPlayingData(message);
                 }
                 break;
             case "upgrade_field":
                 GameSceneManager fieldUpgradeScene = FindObjectOfType<GameSceneManager>();
                 if (fieldUpgradeScene != null)
                 {
-                    fieldUpgradeScene.FieldUpgrading(Message);
+                    fieldUpgradeScene.FieldUpgrading(message);
                 }
                 break;
             case "sync_time":
                 GameSceneManager syncTimeManager = FindObjectOfType<GameSceneManager>();
                 if (syncTimeManager != null)
                 {
-                    syncTimeManager.SyncTime(Message);
+                    syncTimeManager.SyncTime(message);
                 }
                 break;
             default:

@@ -69,7 +69,7 @@ public class PlayerManager : MonoBehaviour
     /// </summary>
     void NextAttack(int i)
     {
-        string s_Winner = transform.parent.transform.GetComponent<StateManager>().Winner;
+        string s_Winner = transform.parent.GetComponent<StateManager>().Winner;
 
         nowState = transform.parent.GetComponentInChildren<StateManager>().playerState;
         switch (type)
@@ -108,7 +108,7 @@ public class PlayerManager : MonoBehaviour
     /// </summary>
     void Finish()
     {
-        string s_Winner = transform.parent.transform.GetComponent<StateManager>().Winner;
+        string s_Winner = transform.parent.GetComponent<StateManager>().Winner;
 
         switch (s_Winner)
         {

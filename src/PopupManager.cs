@@ -51,8 +51,8 @@ public class PopupManager : Singleton<PopupManager>
             // the end of the message breaks after its last character.
             int pos = (int)(msgLabel.fontSize * value + (msg.Length - 1)) - 3;
             msgLabel.text = msg.Insert(System.Math.Min(pos, msg.Length), "\n");
-            msgBox.GetComponent<UISprite>().height = msgLabel.height * 2;
-            background.GetComponent<UISprite>().height = msgBox.GetComponent<UISprite>().height + 100;
+            msgBox.height = msgLabel.height * 2;
+            background.height = msgBox.height + 100;
         }
     }
 

@@ -27,7 +27,7 @@ public class RoomCellManager : MonoBehaviour {
 		// Only a full room is recolored here. A cell that is reused is not set back, so
 		// UpdateRoomState handles both colors.
 		if(_player_cnt >= _max_cnt)
-			((Component)_mbLabel).GetComponent<UILabel>().color = new Color(255f, 0f, 0f);
+			_mbLabel.color = new Color(255f, 0f, 0f);
 	}
 
 	private void OnClick() { 
@@ -52,9 +52,9 @@ public class RoomCellManager : MonoBehaviour {
 		for (int i = 0; i < grid.GetChildList().Count; i++) {
 			Transform child = grid.GetChildList()[i];
 			if (child.name == gameObject.name) {
-				((Component)child).GetComponentInChildren<UISprite> ().color = Color.blue;
+				child.GetComponentInChildren<UISprite> ().color = Color.blue;
 			} else {
-				((Component)child).GetComponentInChildren<UISprite> ().color = color;
+				child.GetComponentInChildren<UISprite> ().color = color;
 			}
 		}
 	}

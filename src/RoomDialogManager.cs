@@ -26,7 +26,7 @@ public class RoomDialogManager : MonoBehaviour {
 	/// </summary>
 	void Update() {
 		_offsetY = _grid.GetComponentInParent<UIPanel> ().clipOffset.y;
-		_positionY = ((Component)_grid.GetComponentInParent<UIScrollView> ()).transform.localPosition.y;
+		_positionY = _grid.GetComponentInParent<UIScrollView> ().transform.localPosition.y;
 	}
 
 	public void Response(string message){
@@ -68,7 +68,7 @@ public class RoomDialogManager : MonoBehaviour {
 		_grid.GetComponent<UIGrid>().Reposition();
 		_grid.GetComponentInParent<UIScrollView>().ResetPosition();
 		_grid.GetComponentInParent<UIPanel>().clipOffset = new Vector2(0, _offsetY);
-		((Component)_grid.GetComponentInParent<UIScrollView>()).transform.localPosition = new Vector3(0, _positionY, 0f);
+		_grid.GetComponentInParent<UIScrollView>().transform.localPosition = new Vector3(0, _positionY, 0f);
 	}
 
 	public void CreateNewRoom(string message){
@@ -88,7 +88,7 @@ public class RoomDialogManager : MonoBehaviour {
 			if (list[i].name.CompareTo (room_data [0] ["_id"].ToString ()) == 0) {
 				int player = GameManager.Instance.StringToInteger (room_data [0] ["player"].ToString ());
 				int max_player = GameManager.Instance.StringToInteger (room_data [0] ["max_player"].ToString ());
-				UILabel label = ((Component)(list [i])).GetComponent<RoomCellManager> ()._mbLabel;
+				UILabel label = list [i].GetComponent<RoomCellManager> ()._mbLabel;
 				label.text = player.ToString () + "/" + max_player.ToString ();
 				if (player >= max_player) {
 					label.color = Color.red;
@@ -105,10 +105,10 @@ public class RoomDialogManager : MonoBehaviour {
 		string[] room_id = obj["args"] as string[];
 		System.Collections.Generic.List<Transform> list = _grid.GetComponent<UIGrid> ().GetChildList();
 		for (int i = 0; i < list.Count; i++) {
-			if (list[i].name.CompareTo (room_id[0].ToString ()) == 0) {
+			if (list[i].name.CompareTo (room_id[0]) == 0) {
 				// Destroy waits for the end of the frame; detached now, the cell is not laid out again.
 				list[i].parent = null;
-				Destroy (((Component)(list [i])).gameObject);
+				Destroy (list [i].gameObject);
 				list.Remove (list[i]);
 			}
 		}
@@ -116,8 +116,7 @@ public class RoomDialogManager : MonoBehaviour {
 	}
 
 	public void OnClickCreateButton(){
-		GameObject main = Camera.main.gameObject;
-		NGUITools.AddChild (main, _create_room_cell);
+		NGUITools.AddChild (Camera.main.gameObject, _create_room_cell);
 	}
 
 	public void OnClickEnterButton(){

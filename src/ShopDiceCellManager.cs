@@ -31,14 +31,12 @@ public class ShopDiceCellManager : MonoBehaviour {
 			collider.enabled = false;
 			return;
 		}
-		int _diceNo = _diceObj.NO;
-
 		if (_wwwHelper == null) {
 			_wwwHelper = WWWManager.Instance;
 		}
 		AddListener();
 		WWWForm form = new WWWForm();
-		form.AddField("dice_no", _diceNo);
+		form.AddField("dice_no", _diceObj.NO);
 		// The price is sent along with the dice number.
 		form.AddField("price", _diceObj.PRICE);
 		_request = _wwwHelper.POST("shop/buy_dice.php", form, true);

@@ -24,7 +24,7 @@ public class ShopItemCardCell : MonoBehaviour {
 	}
 
 	public void OnClick(){
-		int index = GameManager.Instance.StringToInteger (gameObject.name.ToString ());
+		int index = GameManager.Instance.StringToInteger (gameObject.name);
 
 		if (_wwwHelper == null) {
 			_wwwHelper = WWWManager.Instance;

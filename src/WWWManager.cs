@@ -12,7 +12,7 @@ public class WWWManager : Singleton<WWWManager> {
 	WWW www;
 
 	public void GET( string url ) {
-		www = new WWW (serverUrl + url.ToString ());
+		www = new WWW (serverUrl + url);
 		StartCoroutine( WaitForRequest( www ) );
 	}
 	public WWW POST( string url, WWWForm form, bool loading=true ) {
@@ -39,7 +39,7 @@ public class WWWManager : Singleton<WWWManager> {
 		form.AddField ("device", device);
 
 
-		www = new WWW (serverUrl + url.ToString (), form);
+		www = new WWW (serverUrl + url, form);
 		StartCoroutine( WaitForRequest( www, loading ) );
 		return www;
 	}
@@ -58,12 +58,11 @@ public class WWWManager : Singleton<WWWManager> {
 			yield return new WaitForSeconds(0.2f);
 
 			if( loadingPrefab && loading ) {
-				Destroy(loadingPrefab.gameObject);
+				Destroy(loadingPrefab);
 			}
 			Debug.Log("response : "+response.text);
 
-			bool isCompleteListener = OnHttpRequest != null;
-			if( isCompleteListener )
+			if( OnHttpRequest != null )
 				OnHttpRequest(response);	
 		}
 		
