@@ -63,7 +63,7 @@ public class AchievementManager : MonoBehaviour
 		// both lists must line up by index and the server list must be at least as long.
 		for(int i=0 ; i<_missionList.Count ; i++) 
 		{
-			GameObject obj = Instantiate(_cell, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+			GameObject obj = Instantiate(_cell, Vector3.zero, Quaternion.identity) as GameObject;
 			Dictionary<string, object> mission = mission_list[i];
 			// D, M and P go to grids 0, 1 and 2; any other type leaves the cell unparented.
 			if(mission["type"].ToString().CompareTo("D") == 0)
@@ -79,7 +79,7 @@ public class AchievementManager : MonoBehaviour
 				obj.transform.parent = this._grid[2].transform;
 			}
 
-			obj.transform.localScale = new Vector3(1, 1, 1);
+			obj.transform.localScale = Vector3.one;
 			obj.GetComponent<AchievementCellManager>().SetCell(_missionList[i], mission);		
 		}
 		// Waits one frame so the new cells exist before the grids reposition.
@@ -93,7 +93,7 @@ public class AchievementManager : MonoBehaviour
 		{
 			this._grid[i].GetComponent<UIGrid>().Reposition();
 			this._grid[i].GetComponentInParent<UIScrollView>().ResetPosition();
-			this._grid[i].GetComponentInParent<UIPanel>().clipOffset = new Vector2(0f, 0f);
+			this._grid[i].GetComponentInParent<UIPanel>().clipOffset = Vector2.zero;
 			// Each scroll view is placed at y -88 instead of zero.
 			this._grid[i].GetComponentInParent<UIScrollView>().transform.localPosition = new Vector3(0f, -88f, 0f);
 		}

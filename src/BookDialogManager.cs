@@ -63,10 +63,10 @@ public class BookDialogManager : MonoBehaviour
 	{	
 		for(int i=0 ; i<_monsterList.Count ; i++) 
 		{
-			GameObject obj = Instantiate(_cell, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+			GameObject obj = Instantiate(_cell, Vector3.zero, Quaternion.identity) as GameObject;
 			MonsterData monster = _monsterList[i];
 			obj.transform.parent = _grid[0].transform;
-			obj.transform.localScale = new Vector3(1, 1, 1);
+			obj.transform.localScale = Vector3.one;
 			if(user_monster_list != null)
 			{
 				// The server list is indexed by the local table position, so both must be in the
@@ -87,7 +87,7 @@ public class BookDialogManager : MonoBehaviour
 	{
 		for(int i=0 ; i<_monsterList.Count ; i++)
 		{
-			GameObject obj = Instantiate(_cell, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+			GameObject obj = Instantiate(_cell, Vector3.zero, Quaternion.identity) as GameObject;
 			MonsterData monster = _monsterList[i];
 			// A, F, E and W go to grids 1 to 4; other types stay unparented.
 			if(monster.MTYPE.CompareTo("A") == 0)
@@ -106,7 +106,7 @@ public class BookDialogManager : MonoBehaviour
 			{
 				obj.transform.parent = _grid[4].transform;
 			}
-			obj.transform.localScale = new Vector3(1, 1, 1);
+			obj.transform.localScale = Vector3.one;
 			if(user_monster_list != null)
 			{
 				obj.GetComponent<BookCellManager>().SetCell(monster, user_monster_list[i]);

@@ -74,9 +74,9 @@ public class DailyEventManager : MonoBehaviour
 		for(int i=0 ; i<_eventList.Count ; i++)
 		{
 			EventData data = _eventList[i];
-			GameObject obj = Instantiate(_cell, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+			GameObject obj = Instantiate(_cell, Vector3.zero, Quaternion.identity) as GameObject;
 			obj.transform.parent = _grid.transform;
-			obj.transform.localScale = new Vector3(1, 1, 1);
+			obj.transform.localScale = Vector3.one;
 			obj.GetComponent<DailyEventCellManager>().SetCell(data, _new);
 		}
 		_grid.GetComponent<UIGrid>().Reposition();

@@ -54,7 +54,7 @@ public class FriendDialogManager : MonoBehaviour
 	{	
 		for(int i=0 ; i<friend_list.Length ; i++)
 		{
-			GameObject obj = Instantiate(_cell, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+			GameObject obj = Instantiate(_cell, Vector3.zero, Quaternion.identity) as GameObject;
 
 			Dictionary<string, object> friend = friend_list[i];
 			// F goes to grid 0 and A to grid 1; other types stay unparented.
@@ -66,7 +66,7 @@ public class FriendDialogManager : MonoBehaviour
 			{
 				obj.transform.parent = this._grid[1].transform;
 			}
-			obj.transform.localScale = new Vector3(1, 1, 1);
+			obj.transform.localScale = Vector3.one;
 			obj.GetComponent<FriendCellManager>().SetCell(friend);
 		}
 
@@ -83,7 +83,7 @@ public class FriendDialogManager : MonoBehaviour
 			{
 				this._grid[i].GetComponent<UIGrid>().Reposition();
 				this._grid[i].transform.parent.GetComponent<UIScrollView>().ResetPosition();
-				this._grid[i].transform.parent.GetComponent<UIPanel>().clipOffset = new Vector2(0f, 0f);
+				this._grid[i].transform.parent.GetComponent<UIPanel>().clipOffset = Vector2.zero;
 				// As in the achievement dialog, the scroll view sits at y -88.
 				this._grid[i].transform.parent.GetComponent<UIScrollView>().transform.localPosition = new Vector3(0f, -88f, 0f);
 			}

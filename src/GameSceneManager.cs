@@ -68,9 +68,9 @@ public class GameSceneManager : MonoBehaviour
 	public void GetCard(string message)
 	{
 		int no = Int(Args(message)[0]["no"]);
-		GameObject card = Instantiate(_cardCell, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+		GameObject card = Instantiate(_cardCell, Vector3.zero, Quaternion.identity) as GameObject;
 		card.transform.parent = _cardGrid.transform;
-		card.transform.localScale = new Vector3(1, 1, 1);
+		card.transform.localScale = Vector3.one;
 		card.name = no.ToString();
 		MonsterData monster = GameDataManager.Instance.GetMonsterDataByNo(no);
 		card.GetComponentInChildren<UILabel>().text = monster != null ? monster.NAME : card.name;

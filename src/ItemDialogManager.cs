@@ -54,9 +54,9 @@ public class ItemDialogManager : MonoBehaviour
 		{
 			for(int i=0 ; i<item_list.Length ; i++)
 			{
-				GameObject obj = Instantiate(_cell, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+				GameObject obj = Instantiate(_cell, Vector3.zero, Quaternion.identity) as GameObject;
 				obj.transform.parent = this._grid.transform;
-				obj.transform.localScale = new Vector3(1, 1, 1);
+				obj.transform.localScale = Vector3.one;
 				Dictionary<string, object> item = item_list[i];
 				obj.GetComponent<ItemCellManager>().SetCell(item);
 			}

@@ -11,6 +11,6 @@ public class LoadingManager : MonoBehaviour
     void Update ()
     {
         // Turns about the Y axis at one degree per second, independent of frame rate.
-        sprite.transform.Rotate(new Vector3(0, 1, 0) * Time.deltaTime);
+        sprite.transform.Rotate(Vector3.up * Time.deltaTime);
     }
 }

@@ -50,9 +50,9 @@ public class LobbySceneManager : MonoBehaviour
 	{
 		// Each player cell is spawned at the origin, then reparented; the scale reset keeps it at
 		// 1 under the grid's scale.
-		GameObject obj = Instantiate(_cell, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+		GameObject obj = Instantiate(_cell, Vector3.zero, Quaternion.identity) as GameObject;
 		obj.transform.parent = this._grid.transform;
-		obj.transform.localScale = new Vector3(1, 1, 1);
+		obj.transform.localScale = Vector3.one;
 		obj.GetComponent<LobbyPlayerCellManager>().SetCell(nickname, _masterName);
 	}
 	private void ResetPosition()
@@ -61,8 +61,8 @@ public class LobbySceneManager : MonoBehaviour
 		// so the list starts at the top.
 		this._grid.GetComponentInParent<UIScrollView>().ResetPosition();
 		this._grid.GetComponent<UIGrid>().Reposition();
-		this._grid.GetComponentInParent<UIPanel>().clipOffset = new Vector2(0f, 0f);
-		this._grid.GetComponentInParent<UIScrollView>().transform.localPosition = new Vector3(0f, 0f, 0f);
+		this._grid.GetComponentInParent<UIPanel>().clipOffset = Vector2.zero;
+		this._grid.GetComponentInParent<UIScrollView>().transform.localPosition = Vector3.zero;
 	}
 
 	/// <summary>

@@ -50,7 +50,7 @@ public class RoomDialogManager : MonoBehaviour {
 			for(int i = 0; i < room_list.Length; i++) {
 				GameObject cell = Instantiate(_cell, new Vector3(0, _offsetY, 0f), Quaternion.identity) as GameObject;
 				cell.transform.parent = _grid.transform;
-				cell.transform.localScale = new Vector3(1f, 1f, 1f);
+				cell.transform.localScale = Vector3.one;
 				cell.GetComponent<RoomCellManager> ().SetCell (room_list, i);
 			}
 			// Waits for the end of the frame so all new cells are parented before the grid lays

@@ -102,9 +102,9 @@ public class ShopDialogManager : MonoBehaviour {
 		if (card_list != null) {
 			for (int i = 0; i < card_list.Length; i++) {
 				Dictionary<string, object> user_monsterDict = card_list[i];
-				GameObject monster = Instantiate (_monsterCell, new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
+				GameObject monster = Instantiate (_monsterCell, Vector3.zero, Quaternion.identity) as GameObject;
 				monster.transform.parent = _monsterGrid.transform;
-				monster.transform.localScale = new Vector3 (1f, 1f, 1f);
+				monster.transform.localScale = Vector3.one;
 				monster.GetComponent<ShopMonsterCardCellManager> ().SetCell (user_monsterDict);
 			}
 			ResetTab();
@@ -114,9 +114,9 @@ public class ShopDialogManager : MonoBehaviour {
 	void SetItemTab(){
 		// Always two fixed cells, with indices 1 and 2.
 		for (int i = 0; i < 2; i++) {
-			GameObject item = Instantiate (_itemCell, new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject item = Instantiate (_itemCell, Vector3.zero, Quaternion.identity) as GameObject;
 			item.transform.parent = _itemGrid.transform;
-			item.transform.localScale = new Vector3 (1f, 1f, 1f);
+			item.transform.localScale = Vector3.one;
 			item.GetComponent<ShopItemCardCell> ().SetCell(i + 1);
 		}
 		ResetTab();
@@ -126,9 +126,9 @@ public class ShopDialogManager : MonoBehaviour {
 		if (dice_list != null) {
 			for (int i = 0; i < dice_list.Length; i++) {
 				Dictionary<string, object> user_diceDict = dice_list[i];
-				GameObject dice = Instantiate (_diceCell, new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
+				GameObject dice = Instantiate (_diceCell, Vector3.zero, Quaternion.identity) as GameObject;
 				dice.transform.parent = _diceGrid.transform;
-				dice.transform.localScale = new Vector3 (1f, 1f, 1f);
+				dice.transform.localScale = Vector3.one;
 				// Server entries are paired with local dice data by position, so dice_list must
 				// not be longer than _diceList.
 				dice.GetComponent<ShopDiceCellManager> ().SetCell(_diceList[i], user_diceDict);
@@ -140,15 +140,15 @@ public class ShopDialogManager : MonoBehaviour {
 	void ResetTab(){
 		if (_monsterGrid != null) {
 			_monsterGrid.GetComponent<UIGrid> ().Reposition();
-			_monsterGrid.GetComponentInParent<UIPanel>().clipOffset = new Vector2(0, 0);
+			_monsterGrid.GetComponentInParent<UIPanel>().clipOffset = Vector2.zero;
 		}
 		if (_itemGrid != null) {
 			_itemGrid.GetComponent<UIGrid> ().Reposition();
-			_itemGrid.GetComponentInParent<UIPanel>().clipOffset = new Vector2(0, 0);
+			_itemGrid.GetComponentInParent<UIPanel>().clipOffset = Vector2.zero;
 		}
 		if (_diceGrid != null) {
 			_diceGrid.GetComponent<UIGrid> ().Reposition();
-			_diceGrid.GetComponentInParent<UIPanel>().clipOffset = new Vector2(0, 0);
+			_diceGrid.GetComponentInParent<UIPanel>().clipOffset = Vector2.zero;
 		}
 	}
 

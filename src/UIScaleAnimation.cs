@@ -30,7 +30,7 @@ public class UIScaleAnimation : MonoBehaviour
     {
         yield return new WaitForSeconds(dt);
 
-        TweenScale scale2 = TweenScale.Begin(go, dt, new Vector3(1f, 1f, 1f));
+        TweenScale scale2 = TweenScale.Begin(go, dt, Vector3.one);
         scale2.duration = dt;
         scale2.delay = dt;
         scale2.method = UITweener.Method.BounceOut;

@@ -48,9 +48,9 @@ public class WWWManager : Singleton<WWWManager> {
 		GameObject loadingPrefab = null;
 
 		if ( loading ) {
-			loadingPrefab = (GameObject)Instantiate(Resources.Load("Prefabs/UI/Loading"), new Vector3(0,0,0), Quaternion.identity);
+			loadingPrefab = (GameObject)Instantiate(Resources.Load("Prefabs/UI/Loading"), Vector3.zero, Quaternion.identity);
 			loadingPrefab.transform.parent = Camera.main.transform;
-			loadingPrefab.transform.localScale = new Vector3(1,1,1);
+			loadingPrefab.transform.localScale = Vector3.one;
 		}
 
 		while (!response.isDone) {

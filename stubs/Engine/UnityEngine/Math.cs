@@ -3,7 +3,10 @@ using System;
 
 namespace UnityEngine
 {
-    public record struct Vector2(float x, float y);
+    public record struct Vector2(float x, float y)
+    {
+        public static Vector2 zero => new Vector2(0, 0);
+    }
 
     public record struct Vector4(float x, float y, float z, float w);
 
@@ -11,6 +14,7 @@ namespace UnityEngine
     {
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
+        public static Vector3 up => new Vector3(0, 1, 0);
         public static Vector3 forward => new Vector3(0, 0, 1);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
